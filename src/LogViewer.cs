@@ -239,7 +239,7 @@ namespace LogViewer
 			logViewerOpenFileDialog.InitialDirectory = Directory.GetCurrentDirectory();
 			logViewerOpenFileDialog.ReadOnlyChecked = true;
 			logViewerOpenFileDialog.Title = "LogViewer Open XML File";
-			logViewerOpenFileDialog.Filter = "All Files (*.*)|*.*|XML Files (*.xml)|.xml";
+			logViewerOpenFileDialog.Filter = "All Files (*.*)|*.*|XML Files (*.xml)|*.xml";
 
 			if (logViewerOpenFileDialog.ShowDialog(this) == DialogResult.OK)
 			{
@@ -297,6 +297,7 @@ namespace LogViewer
 			StringBuilder Priority=new StringBuilder();
 			StringBuilder Message=new StringBuilder();
 			ArrayList arrayFiles=new ArrayList();
+			arrayLogData.Clear();
 			
 			FileStream logFileStream;
 			if(FileName!=null && FileName!=string.Empty)
@@ -371,8 +372,7 @@ namespace LogViewer
 			int arrayTotal=arrayLogData.Count;
 
 			String closeHtmlFile="\n\t\t\t</TABLE>\n\t\t</FORM>\n\t</BODY>\n</HTML>";
-			// One step per entry, so the bar is full once every row is written. Entries from
-			// earlier runs stay in arrayLogData and are written again.
+			// One step per entry, so the bar is full once every row is written.
 			progressBar1.Maximum=arrayTotal;
 			progressBar1.Step=1;
 			progressBar1.Minimum=0;
@@ -614,7 +614,7 @@ namespace LogViewer
 			// The node text is the page name without extension, as added in OnTimerTick.
 			StringBuilder buff=new StringBuilder();
 			buff.Append(Directory.GetCurrentDirectory());
-			buff.Append("\\");
+			buff.Append(Path.DirectorySeparatorChar);
 			buff.Append(logViewerTree.SelectedNode.Text);
 			buff.Append(".htm");
 
@@ -654,7 +654,7 @@ namespace LogViewer
 
 					// Strips the directory and the ".htm" suffix, for example
 					// "C:\\logs\\Setup.htm" gives "Setup".
-					startIndex=htmFiles[i].LastIndexOf("\\");
+					startIndex=htmFiles[i].LastIndexOf(Path.DirectorySeparatorChar);
 					buff.Append(htmFiles[i].Substring(startIndex+1));
 
 					endIndex=buff.ToString().IndexOf(".htm");

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
 using Xunit;
 
 // The pages are written into the current directory, which each test changes.
@@ -29,6 +31,16 @@ namespace LogViewer.Tests
 			return "<"+element+"><Time>"+time+"</Time><Priority>"+priority+"</Priority><Message>"+message+"</Message></"+element+">";
 		}
 
+		private static object Member(object owner,string name)
+		{
+			return owner.GetType().GetField(name,BindingFlags.NonPublic|BindingFlags.Instance).GetValue(owner);
+		}
+
+		private static void Call(object owner,string name,params object[] arguments)
+		{
+			owner.GetType().GetMethod(name,BindingFlags.NonPublic|BindingFlags.Instance).Invoke(owner,arguments);
+		}
+
 		[Fact]
 		public void OnGetLogsWritesOnePagePerElement()
 		{
@@ -48,6 +60,83 @@ namespace LogViewer.Tests
 			Assert.DoesNotContain("online",setup);
 			Assert.EndsWith("</TABLE>\n\t\t</FORM>\n\t</BODY>\n</HTML>",setup);
 			Assert.Contains("<FONT color=\"mediumblue\">online</FONT>",File.ReadAllText("Network.htm"));
+		}
+
+		[Fact]
+		public void TreeListsThePagesAndShowsOne()
+		{
+			File.WriteAllText("app.xml","<Log>"+Entry("Setup","10:00","Errors","full")+Entry("Network","10:01","Note","online")+"</Log>");
+			LogViewer viewer=new LogViewer();
+			viewer.FileName="app.xml";
+			TreeView tree=(TreeView)Member(viewer,"logViewerTree");
+
+			Call(viewer,"OnGetLogsThread");
+			for(int i=0;i<100 && ((Timer)Member(viewer,"timerThread")).Enabled;i++)
+			{
+				Application.DoEvents();
+				System.Threading.Thread.Sleep(50);
+			}
+
+			string[] names={tree.Nodes[0].Text,tree.Nodes[1].Text};
+			Array.Sort(names);
+			Assert.Equal(new[]{"Network","Setup"},names);
+			tree.SelectedNode=tree.Nodes[0];
+			Call(viewer,"OnSelectPage",tree,EventArgs.Empty);
+			Assert.Equal(File.ReadAllLines(tree.Nodes[0].Text+".htm"),((TextBox)Member(viewer,"axWebBrowser1")).Lines);
+		}
+
+		[Fact]
+		public void OpenPageShowsThePageInTheTabPage()
+		{
+			File.WriteAllText("Setup.htm","<HTML>\n</HTML>");
+			LogViewerTabPage page=new LogViewerTabPage(new UserControl());
+
+			page.OpenPage(Path.GetFullPath("Setup.htm"));
+
+			Assert.Equal(new[]{"<HTML>","</HTML>"},((TextBox)Member(page,"axWebBrowser1")).Lines);
+		}
+
+		[Fact]
+		public void ReadingTheSameLogTwiceWritesEachRowOnce()
+		{
+			File.WriteAllText("app.xml","<Log>"+Entry("Setup","10:00","Errors","full")+"</Log>");
+			LogViewer viewer=new LogViewer();
+			viewer.FileName="app.xml";
+
+			viewer.OnGetLogs();
+			viewer.OnGetLogs();
+
+			string setup=File.ReadAllText("Setup.htm");
+			Assert.Equal(setup.IndexOf("<TR>"),setup.LastIndexOf("<TR>"));
+		}
+
+		[Fact]
+		public void UnknownPriorityWritesNoColour()
+		{
+			File.WriteAllText("app.xml","<Log>"+Entry("Setup","10:00","Debug","full")+"</Log>");
+			LogViewer viewer=new LogViewer();
+			viewer.FileName="app.xml";
+
+			viewer.OnGetLogs();
+
+			string setup=File.ReadAllText("Setup.htm");
+			Assert.Contains("<TD>Debug</FONT>",setup);
+			Assert.Contains("<TD>full</FONT>",setup);
+		}
+
+		[Fact]
+		public void NoMessageOrNoFileNameWritesNoPage()
+		{
+			File.WriteAllText("app.xml","<Log><Setup><Time>10:00</Time><Priority>Errors</Priority></Setup>"+Entry("Network","10:01","Note","online")+"</Log>");
+			LogViewer viewer=new LogViewer();
+
+			viewer.OnGetLogs();
+			Assert.Empty(Directory.GetFiles(".","*.htm"));
+
+			viewer.FileName="app.xml";
+			viewer.OnGetLogs();
+			Assert.False(File.Exists("Setup.htm"));
+			Assert.True(File.Exists("Network.htm"));
 		}
 	}
 }
