@@ -31,6 +31,14 @@ namespace LogViewer.Tests
 			return "<"+element+"><Time>"+time+"</Time><Priority>"+priority+"</Priority><Message>"+message+"</Message></"+element+">";
 		}
 
+		private static LogViewer Viewer(string entries)
+		{
+			File.WriteAllText("app.xml","<Log>"+entries+"</Log>");
+			LogViewer viewer=new LogViewer();
+			viewer.FileName="app.xml";
+			return viewer;
+		}
+
 		private static object Member(object owner,string name)
 		{
 			return owner.GetType().GetField(name,BindingFlags.NonPublic|BindingFlags.Instance).GetValue(owner);
@@ -44,9 +52,7 @@ namespace LogViewer.Tests
 		[Fact]
 		public void OnGetLogsWritesOnePagePerElement()
 		{
-			File.WriteAllText("app.xml","<Log>"+Entry("Setup","10:00","Errors","disk &lt;C&gt; full")+Entry("Network","10:01","Note","online")+Entry("Setup","10:02","Progress","retry")+"</Log>");
-			LogViewer viewer=new LogViewer();
-			viewer.FileName="app.xml";
+			LogViewer viewer=Viewer(Entry("Setup","10:00","Errors","disk &lt;C&gt; full")+Entry("Network","10:01","Note","online")+Entry("Setup","10:02","Progress","retry"));
 
 			viewer.OnGetLogs();
 
@@ -65,9 +71,7 @@ namespace LogViewer.Tests
 		[Fact]
 		public void TreeListsThePagesAndShowsOne()
 		{
-			File.WriteAllText("app.xml","<Log>"+Entry("Setup","10:00","Errors","full")+Entry("Network","10:01","Note","online")+"</Log>");
-			LogViewer viewer=new LogViewer();
-			viewer.FileName="app.xml";
+			LogViewer viewer=Viewer(Entry("Setup","10:00","Errors","full")+Entry("Network","10:01","Note","online"));
 			TreeView tree=(TreeView)Member(viewer,"logViewerTree");
 
 			Call(viewer,"OnGetLogsThread");
@@ -99,9 +103,7 @@ namespace LogViewer.Tests
 		[Fact]
 		public void ReadingTheSameLogTwiceWritesEachRowOnce()
 		{
-			File.WriteAllText("app.xml","<Log>"+Entry("Setup","10:00","Errors","full")+"</Log>");
-			LogViewer viewer=new LogViewer();
-			viewer.FileName="app.xml";
+			LogViewer viewer=Viewer(Entry("Setup","10:00","Errors","full"));
 
 			viewer.OnGetLogs();
 			viewer.OnGetLogs();
@@ -113,9 +115,7 @@ namespace LogViewer.Tests
 		[Fact]
 		public void UnknownPriorityWritesNoColour()
 		{
-			File.WriteAllText("app.xml","<Log>"+Entry("Setup","10:00","Debug","full")+"</Log>");
-			LogViewer viewer=new LogViewer();
-			viewer.FileName="app.xml";
+			LogViewer viewer=Viewer(Entry("Setup","10:00","Debug","full"));
 
 			viewer.OnGetLogs();
 
