@@ -73,9 +73,10 @@ namespace LogViewer.Tests
 		{
 			LogViewer viewer=Viewer(Entry("Setup","10:00","Errors","full")+Entry("Network","10:01","Note","online"));
 			TreeView tree=(TreeView)Member(viewer,"logViewerTree");
+			Timer timer=(Timer)Member(viewer,"timerThread");
 
 			Call(viewer,"OnGetLogsThread");
-			for(int i=0;i<100 && ((Timer)Member(viewer,"timerThread")).Enabled;i++)
+			for(int i=0;i<100 && timer.Enabled;i++)
 			{
 				Application.DoEvents();
 				System.Threading.Thread.Sleep(50);

@@ -1,6 +1,5 @@
 // A plain stand-in for the Internet Explorer WebBrowser ActiveX control, which needs COM and is
 // not on this machine. Navigate shows the text of the file it is given; it renders no HTML.
-using System;
 using System.ComponentModel;
 using System.IO;
 using System.Windows.Forms;
