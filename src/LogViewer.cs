@@ -263,6 +263,10 @@ namespace LogViewer
 		private void OnGetLogsThread()
 		{
 			Cursor.Current=Cursors.WaitCursor;
+			// A parse still running from an earlier Browse ends first, as both would share the
+			// log data and the pages.
+			if(thread!=null)
+				thread.Join();
 			threadStart=new ThreadStart(OnGetLogs);
 			thread = new Thread(threadStart);
 
@@ -304,7 +308,16 @@ namespace LogViewer
 			{
 				// FileShare.ReadWrite lets the log be opened while another process is still
 				// writing to it.
-				logFileStream = new FileStream(FileName, FileMode.Open,FileAccess.Read,FileShare.ReadWrite,8,true);
+				try
+				{
+					logFileStream = new FileStream(FileName, FileMode.Open,FileAccess.Read,FileShare.ReadWrite,8,true);
+				}
+				catch(IOException ioExc)
+				{
+					// For example a page chosen as the log, deleted with the others before this ran.
+					MessageBox.Show("Error opening xml file " +ioExc.Message);
+					return;
+				}
 				
 				// Create a new XmlTextReader object
 				xmlReader = new XmlTextReader(logFileStream);
@@ -366,6 +379,8 @@ namespace LogViewer
 					// Show the Error Message
 					MessageBox.Show("Error opening xml file " +xmlExc.Message);
 				}
+				// Closes the log's stream as well.
+				xmlReader.Close();
 			}
 
 			// Total Entries in the ArrayList
@@ -373,17 +388,20 @@ namespace LogViewer
 
 			String closeHtmlFile="\n\t\t\t</TABLE>\n\t\t</FORM>\n\t</BODY>\n</HTML>";
 			// One step per entry, so the bar is full once every row is written.
-			progressBar1.Maximum=arrayTotal;
-			progressBar1.Step=1;
-			progressBar1.Minimum=0;
-			progressBar1.Value=0;
+			OnProgress(delegate
+			{
+				progressBar1.Maximum=arrayTotal;
+				progressBar1.Step=1;
+				progressBar1.Minimum=0;
+				progressBar1.Value=0;
+			});
 			for(int i=0;i<arrayTotal;i++)
 			{
 				LogData objLogData=(LogData)arrayLogData[i];
 				if(strHtml!=null && strHtml.Length>0)
 					strHtml.Remove(0,strHtml.Length);
 
-				strHtml.Append("<HTML>\n\t<HEAD>\n\t\t<TITLE>"+System.Net.WebUtility.HtmlEncode(objLogData.Element)+"</TITLE>\n\t\t<META http-equiv=\"Content-Type\" content=\"text-html; charset=windows-1252\">\n\t\t</TITLE>\n\t</HEAD>\n\t<BODY>\n\t\t<FORM bgcolor=\"seashell\">\n\t\t\t<TABLE border=5 cellspacing=0 cellpadding=1 width=90%>");
+				strHtml.Append("<HTML>\n\t<HEAD>\n\t\t<TITLE>"+System.Net.WebUtility.HtmlEncode(objLogData.Element)+"</TITLE>\n\t\t<META http-equiv=\"Content-Type\" content=\"text-html; charset=utf-8\">\n\t\t</TITLE>\n\t</HEAD>\n\t<BODY>\n\t\t<FORM bgcolor=\"seashell\">\n\t\t\t<TABLE border=5 cellspacing=0 cellpadding=1 width=90%>");
 
 				// The page name is the element's local name, so entries with the same element
 				// share one page. For example "Setup" gives Setup.htm.
@@ -465,7 +483,7 @@ namespace LogViewer
 					}
 				}
 				StreamWrite(stream,objLogData);
-				progressBar1.PerformStep();
+				OnProgress(progressBar1.PerformStep);
 			}
 
 			// The closing tags are appended only after all rows have been written, since rows are
@@ -521,6 +539,18 @@ namespace LogViewer
 					return;
 				}
 			}
+		}
+
+		/// <summary>
+		/// Runs a progress bar call on the UI thread that owns the bar, since the worker thread
+		/// may not touch the control.
+		/// </summary>
+		private void OnProgress(MethodInvoker call)
+		{
+			if(progressBar1.InvokeRequired)
+				progressBar1.BeginInvoke(call);
+			else
+				call();
 		}
 
 		/// <summary>
@@ -635,8 +665,8 @@ namespace LogViewer
 		}
 
 		/// <summary>
-		/// Polls every second on the UI thread, so the tree and progress bar are only touched here,
-		/// after the worker has ended.
+		/// Polls every second on the UI thread, so the tree is only filled and the progress bar
+		/// hidden here, after the worker has ended.
 		/// </summary>
 		private void OnTimerTick(object sender, System.EventArgs e)
 		{

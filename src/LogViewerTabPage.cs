@@ -22,9 +22,7 @@ namespace LogViewer
 			// 
 			// axWebBrowser1
 			// 
-			this.axWebBrowser1.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
-				| System.Windows.Forms.AnchorStyles.Left) 
-				| System.Windows.Forms.AnchorStyles.Right));
+			this.axWebBrowser1.Dock = System.Windows.Forms.DockStyle.Fill;
 			// The parent must be a ScrollableControl, because the cast below turns on AutoScroll
 			// through ContainingControl.
 			this.axWebBrowser1.ContainingControl = parent;

@@ -18,6 +18,8 @@ namespace LogViewer.Tests
 		{
 			Directory.CreateDirectory(folder);
 			Directory.SetCurrentDirectory(folder);
+			// A control touched off the thread that made its handle throws.
+			Control.CheckForIllegalCrossThreadCalls=true;
 		}
 
 		public void Dispose()
@@ -49,6 +51,30 @@ namespace LogViewer.Tests
 			owner.GetType().GetMethod(name,BindingFlags.NonPublic|BindingFlags.Instance).Invoke(owner,arguments);
 		}
 
+		private static void CloseTheMessageBox()
+		{
+			Timer closer=new Timer();
+			closer.Tick+=delegate
+			{
+				if(Application.OpenForms.Count>0)
+				{
+					Application.OpenForms[0].Close();
+					closer.Stop();
+				}
+			};
+			closer.Start();
+		}
+
+		private static void WaitForTheTree(LogViewer viewer)
+		{
+			Timer timer=(Timer)Member(viewer,"timerThread");
+			for(int i=0;i<100 && timer.Enabled;i++)
+			{
+				Application.DoEvents();
+				System.Threading.Thread.Sleep(50);
+			}
+		}
+
 		[Fact]
 		public void OnGetLogsWritesOnePagePerElement()
 		{
@@ -73,14 +99,12 @@ namespace LogViewer.Tests
 		{
 			LogViewer viewer=Viewer(Entry("Setup","10:00","Errors","full")+Entry("Network","10:01","Note","online"));
 			TreeView tree=(TreeView)Member(viewer,"logViewerTree");
-			Timer timer=(Timer)Member(viewer,"timerThread");
+			// Shown as Browse shows it, so the bar has a handle that the worker may not touch.
+			((Control)Member(viewer,"progressBar1")).Show();
+			viewer.CreateControl();
 
 			Call(viewer,"OnGetLogsThread");
-			for(int i=0;i<100 && timer.Enabled;i++)
-			{
-				Application.DoEvents();
-				System.Threading.Thread.Sleep(50);
-			}
+			WaitForTheTree(viewer);
 
 			string[] names={tree.Nodes[0].Text,tree.Nodes[1].Text};
 			Array.Sort(names);
@@ -95,10 +119,13 @@ namespace LogViewer.Tests
 		{
 			File.WriteAllText("Setup.htm","<HTML>\n</HTML>");
 			LogViewerTabPage page=new LogViewerTabPage(new UserControl());
+			TextBox browser=(TextBox)Member(page,"axWebBrowser1");
 
 			page.OpenPage(Path.GetFullPath("Setup.htm"));
+			page.Size=new System.Drawing.Size(456,230);
 
-			Assert.Equal(new[]{"<HTML>","</HTML>"},((TextBox)Member(page,"axWebBrowser1")).Lines);
+			Assert.Equal(new[]{"<HTML>","</HTML>"},browser.Lines);
+			Assert.Equal(page.ClientSize,browser.Size);
 		}
 
 		[Fact]
@@ -114,6 +141,25 @@ namespace LogViewer.Tests
 		}
 
 		[Fact]
+		public void ParsingAgainBeforeTheLastParseEndsWritesEachRowOnce()
+		{
+			string entries=string.Empty;
+			for(int i=0;i<1000;i++)
+				entries+=Entry("Setup","10:00","Errors","full");
+			LogViewer viewer=Viewer(entries);
+
+			Call(viewer,"OnGetLogsThread");
+			System.Threading.Thread first=(System.Threading.Thread)Member(viewer,"thread");
+			Call(viewer,"OnGetLogsThread");
+			WaitForTheTree(viewer);
+			first.Join();
+
+			string[] rows=File.ReadAllText("Setup.htm").Split(new[]{"<TR>"},StringSplitOptions.None);
+			Assert.Equal(1001,rows.Length);
+			Assert.EndsWith("</HTML>",rows[1000]);
+		}
+
+		[Fact]
 		public void UnknownPriorityWritesNoColour()
 		{
 			LogViewer viewer=Viewer(Entry("Setup","10:00","Debug","full"));
@@ -126,11 +172,14 @@ namespace LogViewer.Tests
 		}
 
 		[Fact]
-		public void NoMessageOrNoFileNameWritesNoPage()
+		public void NoMessageNoFileNameOrNoLogWritesNoPage()
 		{
 			File.WriteAllText("app.xml","<Log><Setup><Time>10:00</Time><Priority>Errors</Priority></Setup>"+Entry("Network","10:01","Note","online")+"</Log>");
 			LogViewer viewer=new LogViewer();
 
+			viewer.OnGetLogs();
+			viewer.FileName="Gone.htm";
+			CloseTheMessageBox();
 			viewer.OnGetLogs();
 			Assert.Empty(Directory.GetFiles(".","*.htm"));
 
