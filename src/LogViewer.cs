@@ -326,7 +326,7 @@ namespace LogViewer
 
 				try
 				{
-					bool boolStringBold=false;
+					bool boolSkipEntry=false;
 					// Any element that is not Time, Priority or Message becomes the current
 					// element name and sets the flag, so no entry is recorded for it.
 					while(xmlReader.Read())
@@ -353,15 +353,15 @@ namespace LogViewer
 										// An entry is recorded only once its Message element has
 										// been read; Time or Priority alone only clear the flag if
 										// it was already clear.
-										boolStringBold=false;
+										boolSkipEntry=false;
 										break;
 									default:
 										LogElement.Remove(0,LogElement.Length);
 										LogElement.Append(xmlReader.LocalName);
-										boolStringBold=true;
+										boolSkipEntry=true;
 										break;
 								}
-								if(boolStringBold==false)
+								if(boolSkipEntry==false)
 								{
 									LogData objData=new LogData();
 									objData.Element=LogElement.ToString();
@@ -407,18 +407,18 @@ namespace LogViewer
 				// share one page. For example "Setup" gives Setup.htm.
 				FileInfo fileComponent=new FileInfo(objLogData.Element+".htm");
 
-				bool flag=false;
+				bool pageStarted=false;
 				if(arrayFiles!=null && arrayFiles.Count!=0)
 				{
 					// Check the Element Name
 					foreach(FileData subFile in arrayFiles)
 						if(subFile.Element==objLogData.Element)
-							flag=true;
+							pageStarted=true;
 				}
 
 				// First entry for an element: the page is recreated and the HTML header is written
 				// once; later entries append rows only.
-				if(!flag)
+				if(!pageStarted)
 				{
 					fileComponent.Delete();
 					stream = new StreamWriter(fileComponent.Create());
