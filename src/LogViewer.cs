@@ -649,14 +649,14 @@ namespace LogViewer
 			buff.Append(".htm");
 
 			// Empty objects fill the by-ref parameters that the ActiveX Navigate requires.
-			Object address_Off=new object();
-			Object flags_Off=new object();
-			Object headers_Off=new object();
-			Object post_Off=new object();
+			Object flags=new object();
+			Object targetFrameName=new object();
+			Object postData=new object();
+			Object headers=new object();
 
 			try
 			{
-				axWebBrowser1.Navigate(buff.ToString(),ref address_Off,ref flags_Off,ref headers_Off,ref post_Off);
+				axWebBrowser1.Navigate(buff.ToString(),ref flags,ref targetFrameName,ref postData,ref headers);
 			}
 			catch(Exception exc)
 			{

@@ -42,14 +42,14 @@ namespace LogViewer
 		public void OpenPage(String strPage)
 		{
 			// Empty objects fill the by-ref parameters required by the ActiveX Navigate call.
-			Object address_Off=new object();
-			Object flags_Off=new object();
-			Object headers_Off=new object();
-			Object post_Off=new object();
+			Object flags=new object();
+			Object targetFrameName=new object();
+			Object postData=new object();
+			Object headers=new object();
 
 			try
 			{
-				axWebBrowser1.Navigate(strPage,ref address_Off,ref flags_Off,ref headers_Off,ref post_Off);
+				axWebBrowser1.Navigate(strPage,ref flags,ref targetFrameName,ref postData,ref headers);
 			}
 			catch(Exception exc)
 			{
