@@ -23,15 +23,14 @@ namespace LogViewer
 			// axWebBrowser1
 			// 
 			this.axWebBrowser1.Dock = System.Windows.Forms.DockStyle.Fill;
-			// The parent must be a ScrollableControl, because the cast below turns on AutoScroll
-			// through ContainingControl.
+			// AutoScroll is turned on for the parent below, through ContainingControl.
 			this.axWebBrowser1.ContainingControl = parent;
 			this.axWebBrowser1.Enabled = true;
 			// Reuses the OcxState stored in the LogViewer resources, so both browsers start from
 			// the same saved state.
 			this.axWebBrowser1.OcxState = ((System.Windows.Forms.AxHost.State)(resources.GetObject("axWebBrowser1.OcxState")));
 			this.axWebBrowser1.Size = new System.Drawing.Size(456, 232);
-			((System.Windows.Forms.ScrollableControl)axWebBrowser1.ContainingControl).AutoScroll = true;
+			axWebBrowser1.ContainingControl.AutoScroll = true;
 			((System.ComponentModel.ISupportInitialize)(this.axWebBrowser1)).EndInit();
 		}
 
